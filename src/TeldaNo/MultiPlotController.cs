@@ -411,8 +411,8 @@ namespace TeldaNo
                 return;
             }
 
-            if (double.TryParse(decimalMatches[0].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out double width) &&
-                double.TryParse(decimalMatches[1].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out double height))
+            if (double.TryParse(decimalMatches[decimalMatches.Count - 2].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out double width) &&
+                double.TryParse(decimalMatches[decimalMatches.Count - 1].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out double height))
             {
                 paper.Width = width;
                 paper.Height = height;

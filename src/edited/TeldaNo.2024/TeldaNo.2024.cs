@@ -85,10 +85,10 @@ namespace TeldaNo
         {
             base.OnLoad(e);
             LoadPersistedSettings();
-            EnsureRuntimeInitialized();
             InitializeGrid();
             PopulateOrderOptions();
             PopulateRotationOptions();
+            EnsureRuntimeInitialized();
             if (IsDesignerHosted || _controller == null)
             {
                 LoadDesignData();
@@ -249,16 +249,17 @@ namespace TeldaNo
                     {
                         _styleComboBox.Items.Add(new OptionItem<string>(styleName, styleName));
                     }
+
+                    SelectDevice(!string.IsNullOrWhiteSpace(_settings.DeviceName) ? _settings.DeviceName : _environment.CurrentDeviceName);
+                    SelectStyle(!string.IsNullOrWhiteSpace(_settings.PlotStyleSheet)
+                        ? _settings.PlotStyleSheet
+                        : Path.GetFileName(_environment.CurrentStyleSheet ?? string.Empty));
                 }
                 finally
                 {
                     _isUpdating = false;
                 }
 
-                SelectDevice(!string.IsNullOrWhiteSpace(_settings.DeviceName) ? _settings.DeviceName : _environment.CurrentDeviceName);
-                SelectStyle(!string.IsNullOrWhiteSpace(_settings.PlotStyleSheet)
-                    ? _settings.PlotStyleSheet
-                    : Path.GetFileName(_environment.CurrentStyleSheet ?? string.Empty));
                 LoadDeviceProfile();
                 RefreshFramesView();
             }

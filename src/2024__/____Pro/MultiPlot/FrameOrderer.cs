@@ -17,7 +17,7 @@ namespace TeldaNo
             double tolerance = GetRowTolerance(list);
 
             List<FrameInfo> sorted =
-                orderMode == PlotOrderMode.TopDown
+                orderMode == PlotOrderMode.TopToBottomLeftToRight
                     ? list.OrderByDescending(x => x.CenterY).ThenBy(x => x.CenterX).ToList()
                     : list.OrderBy(x => x.CenterY).ThenBy(x => x.CenterX).ToList();
 
@@ -49,7 +49,7 @@ namespace TeldaNo
             }
 
             List<List<FrameInfo>> orderedRows =
-                orderMode == PlotOrderMode.TopDown
+                orderMode == PlotOrderMode.TopToBottomLeftToRight
                     ? rows.OrderByDescending(
                         x => x.Average(y => y.CenterY)).ToList()
                     : rows.OrderBy(

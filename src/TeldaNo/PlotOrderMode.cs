@@ -1,0 +1,8 @@
+namespace TeldaNo
+{
+    internal enum PlotOrderMode
+    {
+        TopToBottomLeftToRight,
+        BottomToTopLeftToRight,
+    }
+}

@@ -1,0 +1,9 @@
+namespace TeldaNo
+{
+    internal enum RotationMode
+    {
+        Degrees90,
+        Degrees0,
+        Auto,
+    }
+}
