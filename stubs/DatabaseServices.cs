@@ -42,7 +42,6 @@ namespace Teigha.DatabaseServices
     public enum StdScaleType
     {
         ScaleToFit,
-        StdScale1To1,
     }
 
     public struct Handle

@@ -23,7 +23,6 @@ namespace IntelliCAD.PlottingServices
 
     public enum MatchingPolicy
     {
-        MatchDisabled,
         MatchEnabled,
     }
 
