@@ -123,16 +123,24 @@ namespace TeldaNo.Tests
         public void Delete_removes_the_selected_rows_frames()
         {
             using var d = new DialogHarness();
+            void PressDelete() => typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(d.Grid, new object[] { new KeyEventArgs(Keys.Delete) });
             d.Click("_selectBlockButton", "4\n");
             d.Grid.ClearSelection();
             d.Grid.Rows[0].Selected = true;
             d.Grid.Rows[2].Selected = true;
-            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(d.Grid, new object[] { new KeyEventArgs(Keys.Delete) });
+            PressDelete();
 
             Assert.Equal(new[] { "710,558.5", "710,148.5" }, d.Rows());
             Assert.Equal(2, d.Preview.Frames.Count);
             Assert.Equal("선택 프레임: 2", d.Get<Label>("_selectedCountLabel").Text);
+
+            d.Grid.Sort(d.Grid.Columns[4], System.ComponentModel.ListSortDirection.Ascending);
+            d.Grid.ClearSelection();
+            d.Grid.Rows[0].Selected = true;
+            Assert.Equal(new[] { 1 }, d.Preview.HighlightedIndices);
+            PressDelete();
+            Assert.Equal(new[] { "710,558.5" }, d.Rows());
         }
 
         [Fact]

@@ -541,7 +541,7 @@ namespace TeldaNo
             }
 
             var toRemove = _grid.SelectedRows.Cast<DataGridViewRow>()
-                .Select(x => x.Index)
+                .Select(x => Convert.ToInt32(x.Cells[0].Value) - 1)
                 .Where(x => x >= 0 && x < _orderedFrames.Count)
                 .Distinct()
                 .OrderByDescending(x => x)
@@ -685,7 +685,7 @@ namespace TeldaNo
             }
 
             var selectedIndices = _grid.SelectedRows.Cast<DataGridViewRow>()
-                .Select(x => x.Index)
+                .Select(x => Convert.ToInt32(x.Cells[0].Value) - 1)
                 .Where(x => x >= 0 && x < _orderedFrames.Count)
                 .Distinct()
                 .OrderBy(x => x)
