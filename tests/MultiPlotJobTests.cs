@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using PdfSharp.Pdf.IO;
+using Teigha.DatabaseServices;
 using Xunit;
 
 namespace TeldaNo.Tests
@@ -17,7 +18,14 @@ namespace TeldaNo.Tests
         [Fact]
         public void Mpp_opens_the_dialog_with_the_hosts_devices_and_the_layouts_choices_and_close_closes_it()
         {
-            DialogHarness.OpenSample();
+            IntelliCAD.ApplicationServices.Document document = DialogHarness.OpenSample();
+            using (Transaction tr = document.Database.TransactionManager.StartTransaction())
+            {
+                var layout = (Layout)tr.GetObject(LayoutManager.Current.GetLayoutId(LayoutManager.Current.CurrentLayout), OpenMode.ForWrite);
+                PlotSettingsValidator.Current.SetPlotConfigurationName(layout, "DWG To PDF.pc3", "ISO_full_bleed_A4_(210.00_x_297.00_MM)");
+                tr.Commit();
+            }
+
             string[] seen = null;
             var timer = new Timer { Interval = 100 };
             timer.Tick += (s, e) =>
@@ -44,7 +52,7 @@ namespace TeldaNo.Tests
                 new[]
                 {
                     "4 DWG To PDF.pc3: DWF6 ePlot.pc3, DWG To PDF.pc3, None, Office LaserJet",
-                    "3 ISO full bleed A3 (420.00 x 297.00 MM)",
+                    "3 ISO full bleed A4 (210.00 x 297.00 MM)",
                     "5 monochrome.ctb",
                     "2 Y 감소 -> X 증가",
                     "3 90 deg",

@@ -290,8 +290,9 @@ namespace TeldaNo
                     _paperComboBox.Items.Add(paper);
                 }
 
+                string paperName = !string.IsNullOrWhiteSpace(_settings.PaperCanonicalName) ? _settings.PaperCanonicalName : _environment?.CurrentMediaName;
                 var matchingPaper = _paperComboBox.Items.OfType<PaperInfo>()
-                    .FirstOrDefault(x => string.Equals(x.CanonicalName, _settings.PaperCanonicalName, StringComparison.OrdinalIgnoreCase));
+                    .FirstOrDefault(x => string.Equals(x.CanonicalName, paperName, StringComparison.OrdinalIgnoreCase));
                 if (matchingPaper != null)
                 {
                     _paperComboBox.SelectedItem = matchingPaper;
