@@ -811,9 +811,17 @@ namespace TeldaNo
                 return path;
             }
 
-            return path.EndsWith(extension, StringComparison.OrdinalIgnoreCase)
-                ? path
-                : Path.ChangeExtension(path, extension.TrimStart('.'));
+            try
+            {
+                return path.EndsWith(extension, StringComparison.OrdinalIgnoreCase)
+                    ? path
+                    : Path.ChangeExtension(path, extension.TrimStart('.'));
+            }
+            catch (ArgumentException)
+            {
+                // 경로에 쓸 수 없는 문자(예: 따옴표)는 그대로 두고, 출력할 때 오류로 알림.
+                return path;
+            }
         }
 
         private static bool SameFrame(FrameInfo left, FrameInfo right)
