@@ -5,21 +5,23 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using IntelliCAD.ApplicationServices;
+using IntelliCAD.EditorInput;
+using IntelliCAD.PlottingServices;
 using Teigha.DatabaseServices;
 using Teigha.Geometry;
-using Teigha.GraphicsInterface;
 
 namespace TeldaNo
 {
     internal sealed class MultiPlotController
     {
-        private readonly IntelliCAD.ApplicationServices.Document _document;
-        private readonly IntelliCAD.EditorInput.Editor _editor;
-        private readonly Teigha.DatabaseServices.Database _database;
+        private readonly Document _document;
+        private readonly Editor _editor;
+        private readonly Database _database;
         private readonly Dictionary<string, DeviceProfile> _deviceProfiles =
             new Dictionary<string, DeviceProfile>(StringComparer.OrdinalIgnoreCase);
 
-        public MultiPlotController(IntelliCAD.ApplicationServices.Document document)
+        public MultiPlotController(Document document)
         {
             _document = document ?? throw new ArgumentNullException(nameof(document));
             _editor = _document.Editor;
@@ -38,11 +40,11 @@ namespace TeldaNo
         {
             var snapshot = new PlotEnvironmentSnapshot();
 
-            IntelliCAD.PlottingServices.PlotConfigManager.RefreshList(
-                IntelliCAD.PlottingServices.RefreshCode.NoRefresh);
+            PlotConfigManager.RefreshList(
+                RefreshCode.NoRefresh);
 
-            IntelliCAD.PlottingServices.PlotConfigInfoCollection devices =
-                IntelliCAD.PlottingServices.PlotConfigManager.Devices;
+            PlotConfigInfoCollection devices =
+                PlotConfigManager.Devices;
 
             for (int i = 0; i < devices.Count; i++)
             {
@@ -88,8 +90,8 @@ namespace TeldaNo
 
             try
             {
-                IntelliCAD.PlottingServices.PlotConfigManager.RefreshList(
-                    IntelliCAD.PlottingServices.RefreshCode.NoRefresh);
+                PlotConfigManager.RefreshList(
+                    RefreshCode.NoRefresh);
 
                 using (Transaction tr = _database.TransactionManager.StartTransaction())
                 {
@@ -176,13 +178,13 @@ namespace TeldaNo
         public FrameSelectionResult SelectBlockFrames(IntPtr ownerHandle)
         {
             var result = new FrameSelectionResult();
-            var blockPrompt = new IntelliCAD.EditorInput.PromptEntityOptions("\n도곽 블록을 선택하세요: ")
+            var blockPrompt = new PromptEntityOptions("\n도곽 블록을 선택하세요: ")
             {
                 AllowNone = false,
             };
 
-            IntelliCAD.EditorInput.PromptEntityResult blockSelection = _editor.GetEntity(blockPrompt);
-            if (blockSelection.Status != IntelliCAD.EditorInput.PromptStatus.OK)
+            PromptEntityResult blockSelection = _editor.GetEntity(blockPrompt);
+            if (blockSelection.Status != PromptStatus.OK)
             {
                 result.Cancelled = true;
                 return result;
@@ -197,9 +199,9 @@ namespace TeldaNo
             }
 
             string targetBlockName = ResolveBlockName(seed, tr);
-            var modelSpace = (BlockTableRecord)tr.GetObject(_database.CurrentSpaceId, OpenMode.ForRead);
+            var currentSpace = (BlockTableRecord)tr.GetObject(_database.CurrentSpaceId, OpenMode.ForRead);
 
-            foreach (ObjectId id in modelSpace)
+            foreach (ObjectId id in currentSpace)
             {
                 var blockReference = tr.GetObject(id, OpenMode.ForRead) as BlockReference;
                 if (blockReference is null)
@@ -236,8 +238,8 @@ namespace TeldaNo
         {
             var result = new FrameSelectionResult();
             _editor.WriteMessage("\n도곽이 포함되도록 여러 객체를 선택하세요: ");
-            IntelliCAD.EditorInput.PromptSelectionResult selection = _editor.GetSelection();
-            if (selection.Status != IntelliCAD.EditorInput.PromptStatus.OK)
+            PromptSelectionResult selection = _editor.GetSelection();
+            if (selection.Status != PromptStatus.OK)
             {
                 result.Cancelled = true;
                 return result;
@@ -323,7 +325,7 @@ namespace TeldaNo
             {
             }
 
-            foreach (string styleName in IntelliCAD.PlottingServices.PlotConfigManager.ColorDependentPlotStyles)
+            foreach (string styleName in PlotConfigManager.ColorDependentPlotStyles)
             {
                 if (!string.IsNullOrWhiteSpace(styleName))
                 {
@@ -331,14 +333,11 @@ namespace TeldaNo
                 }
             }
 
-            IEnumerable<string> normalized = names
+            return names
                 .Where(x => !string.IsNullOrWhiteSpace(x) && x.EndsWith(".ctb", StringComparison.OrdinalIgnoreCase))
                 .Select(NormalizePlotStyleName)
                 .Distinct(StringComparer.OrdinalIgnoreCase)
-                .OrderBy(x => x, StringComparer.CurrentCultureIgnoreCase)
-                ;
-
-            return normalized;
+                .OrderBy(x => x, StringComparer.CurrentCultureIgnoreCase);
         }
 
         private static string NormalizePlotStyleName(string styleName)
@@ -421,7 +420,7 @@ namespace TeldaNo
 
         private static string ResolveBlockName(
             BlockReference blockReference,
-            Teigha.DatabaseServices.Transaction transaction)
+            Transaction transaction)
         {
             if (transaction.GetObject(blockReference.BlockTableRecord, OpenMode.ForRead) is BlockTableRecord blockRecord &&
                 !string.IsNullOrWhiteSpace(blockRecord.Name))
@@ -476,7 +475,7 @@ namespace TeldaNo
 
         private static bool TryBuildFrameFromPolyline2d(
             Polyline2d polyline,
-            Teigha.DatabaseServices.Transaction transaction,
+            Transaction transaction,
             out FrameInfo frame)
         {
             frame = null!;

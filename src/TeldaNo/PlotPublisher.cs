@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using IntelliCAD.ApplicationServices;
 using IntelliCAD.PlottingServices;
 using Teigha.DatabaseServices;
 
@@ -8,7 +9,7 @@ namespace TeldaNo
 {
     internal static class PlotPublisher
     {
-        public static void Publish(IntelliCAD.ApplicationServices.Document document, PlotJobOptions options, DeviceProfile profile)
+        public static void Publish(Document document, PlotJobOptions options, DeviceProfile profile)
         {
             if (PlotFactory.ProcessPlotState != ProcessPlotState.NotPlotting)
             {
@@ -57,7 +58,7 @@ namespace TeldaNo
 
         // One plot document: every frame a page, to the file, or to the device when fileName is null.
         private static void PlotFrames(
-            IntelliCAD.ApplicationServices.Document document,
+            Document document,
             PlotJobOptions options,
             List<FrameInfo> frames,
             string fileName)
