@@ -8,8 +8,7 @@ namespace TeldaNo
     {
         public static List<FrameInfo> Order(IEnumerable<FrameInfo> frames, PlotOrderMode orderMode)
         {
-            List<FrameInfo> list = frames != null ? frames.ToList() : null;
-            if (list == null) list = new List<FrameInfo>();
+            List<FrameInfo> list = frames?.ToList() ?? new List<FrameInfo>();
 
             if (list.Count <= 1)
                 return list;
@@ -76,10 +75,10 @@ namespace TeldaNo
                 .OrderBy(x => x)
                 .ToList();
 
-            double average =
+            double medianHeight =
                 validHeights[validHeights.Count / 2];
 
-            return Math.Max(1.0, average * 0.35);
+            return Math.Max(1.0, medianHeight * 0.35);
         }
     }
 }
